@@ -31,7 +31,7 @@ public class CharacterManager : MonoBehaviour {
         List<PersonageParameters> charList = new List<PersonageParameters>();
         foreach (PersonageParameters p in AllChars)
         {
-            if (GameController.Instance.Passport.IsBought(p.PersonageID) || p.TypeOfReceipt == ReceiptType.FREE)
+            if (GameController.Instance.Passport.IsBought(p.PersonageID) || p.TypeOfReceipt == TypeOfPersonageReceipt.DefaultOne)
                 charList.Add(p);
         }
         // Random.value can return exactly 1, making num equal Count, so clamp to the last index.

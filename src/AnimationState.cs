@@ -1,0 +1,6 @@
+public enum AnimationState
+{
+    LeftDodge,
+    RightDodge,
+    Jump
+}

@@ -1,0 +1,5 @@
+public enum ElementAnimation
+{
+    Idle,
+    PickUp
+}

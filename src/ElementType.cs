@@ -1,0 +1,6 @@
+public enum ElementType
+{
+    Earth,
+    Coin,
+    Crystal
+}

@@ -1,0 +1,5 @@
+public enum FailType
+{
+    Hit,
+    Fall
+}

@@ -1,0 +1,8 @@
+public enum GameState
+{
+    Game,
+    GameOver,
+    VKMenu,
+    StartMenu,
+    Leaderboard
+}

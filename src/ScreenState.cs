@@ -1,0 +1,9 @@
+public enum ScreenState
+{
+    MainMenu,
+    MenuPlay,
+    GameOver,
+    MenuStore,
+    VKManager,
+    Leaderboard
+}

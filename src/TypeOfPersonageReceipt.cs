@@ -1,0 +1,7 @@
+public enum TypeOfPersonageReceipt
+{
+    DefaultOne,
+    Crystal,
+    InappPurchase,
+    Social
+}
