@@ -134,6 +134,9 @@ public static class Program
     {
         Engine.Print("scene: " + Engine.SceneName);
         foreach (GameObject go in Engine.Live())
+        {
+            if (go.transform.parent == null && go.name.EndsWith("(Clone)"))
+                Engine.Print("  object " + go.name);
             foreach (Component c in Engine.Components(go))
             {
                 string shown = null;
@@ -144,11 +147,12 @@ public static class Program
                 else if (c is Toggle toggle)
                     shown = "toggle " + (toggle.isOn ? "on" : "off");
                 else if (c is Image image)
-                    shown = "image " + (!image.enabled ? "hidden" : image.sprite == null ? "no sprite" : image.sprite.name + " " + image.sprite.texture.width + "x" + image.sprite.texture.height);
+                    shown = "image " + (!image.enabled ? "hidden" : image.sprite == null ? "no sprite" : (image.sprite.name == "" ? "sprite" : image.sprite.name) + " " + image.sprite.texture.width + "x" + image.sprite.texture.height);
                 else if (c is Animator animator)
                     shown = "animation " + animator.state + (go.tag == "Player" ? ", at " + go.transform.position : "");
                 if (shown != null)
                     Engine.Print("  " + PathOf(go) + ": " + shown);
             }
+        }
     }
 }

@@ -10,7 +10,7 @@ using com.playGenesis.VkUnityPlugin.MiniJSON;
 using com.playGenesis.VkUnityPlugin;
 
 /// <summary>
-/// Keeps the top ten of the global and friends leaderboards and the last score seen for each user
+/// Keeps the global and friends leaderboards and the last score seen for each user
 /// id.
 /// </summary>
 public class MyVKLeaderboard : MonoBehaviour
@@ -81,8 +81,9 @@ public class MyVKLeaderboard : MonoBehaviour
 
         string ids = string.Empty;
 
-        // Only the first ten entries are kept; an empty list gives an empty id string.
-        int count = Mathf.Clamp(listDict.Count, 0, 10);
+        // Every entry is kept, so a user outside the top ten can be shown below it; an empty list
+        // gives an empty id string.
+        int count = listDict.Count;
 
         for (int i = 0; i < count; i++)
         {
@@ -128,7 +129,7 @@ public class MyVKLeaderboard : MonoBehaviour
 
         string ids = string.Empty;
 
-        int count = Mathf.Clamp(listDict.Count, 0, 10);
+        int count = listDict.Count;
 
         for (int i = 0; i < count; i++)
         {

@@ -26,6 +26,8 @@ public class UIVKFriendzone : MonoBehaviour
 		private void Start ()
 		{
 				vkApi = VkApi.VkApiInstance;
+				// A confirmed friend gets the game's invite.
+				MySocialFriendPanel.onFriendSendAsk = (id, name, photo) => vkApi.Call (new VKRequest { url = "apps.sendRequest?user_id=" + id + "&type=invite" });
 		}
 
 		private void OnEnable ()
