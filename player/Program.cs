@@ -148,6 +148,10 @@ public static class Program
                     shown = "toggle " + (toggle.isOn ? "on" : "off");
                 else if (c is Image image)
                     shown = "image " + (!image.enabled ? "hidden" : image.sprite == null ? "no sprite" : (image.sprite.name == "" ? "sprite" : image.sprite.name) + " " + image.sprite.texture.width + "x" + image.sprite.texture.height);
+                else if (c is Collider)
+                    shown = "collider at " + go.transform.position;
+                else if (c is Renderer renderer)
+                    shown = "renderer " + (renderer.enabled ? "shown" : "hidden") + " at " + go.transform.position;
                 else if (c is Animator animator)
                     shown = "animation " + animator.state + (go.tag == "Player" ? ", at " + go.transform.position : "");
                 if (shown != null)
