@@ -19,6 +19,8 @@ public static class Program
             UnityEngine.Random.InitState(int.Parse(args[seed + 1]));
         VkReplacement.VkServer.Start(Path.Combine(AppContext.BaseDirectory, "vkdata.json"));
         Scenes.Register();
+        Engine.Print("characters: " + string.Join(", ", Resources.LoadAll<PersonageParameters>("Personage/")
+            .Select(p => p.PersonageID + " (" + p.PersonageName + ", " + p.TypeOfReceipt + (p.Count > 0 ? " " + p.Count : "") + ")")));
         Engine.LoadScene("start");
         string line;
         while ((line = Console.ReadLine()) != null)

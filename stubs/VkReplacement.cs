@@ -68,7 +68,15 @@ namespace VkReplacement
                     }
                     else
                     {
-                        JObject answer = Answer(path.Replace("method/", ""), query);
+                        JObject answer;
+                        try
+                        {
+                            answer = Answer(path.Replace("method/", ""), query);
+                        }
+                        catch (FormatException)
+                        {
+                            answer = Error(100, "One of the parameters specified was missing or invalid");
+                        }
                         string shown = string.Join(" ", query.AllKeys.Where(k => k != "access_token" && k != "client_secret" && k != "v").Select(k => k + "=" + query[k]));
                         Engine.Print("vk: " + path.Replace("method/", "") + " " + shown + " -> " + (answer["error"] != null ? "error " + (answer["error"]["error_code"] ?? answer["error"]) : "ok"));
                         body = System.Text.Encoding.UTF8.GetBytes(answer.ToString(Newtonsoft.Json.Formatting.None));
