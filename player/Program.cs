@@ -150,6 +150,8 @@ public static class Program
                     shown = "toggle " + (toggle.isOn ? "on" : "off");
                 else if (c is Image image)
                     shown = "image " + (!image.enabled ? "hidden" : image.sprite == null ? "no sprite" : (image.sprite.name == "" ? "sprite" : image.sprite.name) + " " + image.sprite.texture.width + "x" + image.sprite.texture.height);
+                else if (c is Transform t && t.lookTarget.HasValue)
+                    shown = "at " + t.position + ", looking at " + t.lookTarget;
                 else if (c is Collider)
                     shown = "collider at " + go.transform.position;
                 else if (c is Renderer renderer)

@@ -146,7 +146,7 @@ namespace UnityEngine
         Transform parentTransform;
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Vector3 lookTarget;
+        public Vector3? lookTarget;
 
         public Vector3 position
         {

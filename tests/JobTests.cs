@@ -47,6 +47,7 @@ public class JobTests
         Assert.Contains("object planet(Clone)", start);
         Assert.Contains("PlayMenu/Score: text \"0\"", start);
         Assert.Contains("PlayMenu/Crystals: text \"0\"", start);
+        Assert.Matches(@"Camera: at \(0\.00, [1-4]\.\d\d, -[1-6]\.\d\d\), looking at \(0\.00, 1\.00, 0\.00\)", start);
         Assert.All(Positions(start, "Earth/Hitbox", 0).Concat(Positions(start, "Earth/Hitbox", 1)), v => Assert.Equal(0, v));
         Assert.True(Positions(start, "Earth/Hitbox", 2).Length > 20);
         Assert.All(Positions(later, "Earth/Hitbox", 2), z => Assert.True(z >= -3));
