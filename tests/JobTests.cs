@@ -106,7 +106,7 @@ public class JobTests
         string output = Play.Run(Round + "swipe right\ncall UIPlayMenu.Pause\nshow\nswipe left\nwait 2\nshow\ncall UIPlayMenu.Pause\nwait 1\nshow");
         string paused = Play.Shown(output, 0);
         Assert.Contains("PausePanel/Title", paused);
-        string position = Regex.Match(paused, @"at \([^)]*\)").Value;
+        string position = Regex.Match(paused, @"animation \w*, at \([^)]*\)").Value.Split(", at ")[1];
         Assert.Contains(position, Play.Shown(output, 1));
         Assert.DoesNotContain("PausePanel", Play.Shown(output, 2));
         Assert.Matches(@"at \((0\.99|1\.00), 1\.00", Play.Shown(output, 2));
