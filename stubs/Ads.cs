@@ -37,14 +37,11 @@ namespace GoogleMobileAds.Api
 {
     public enum Gender
     {
-        Unknown,
-        Male,
-        Female
+        Male
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 

@@ -75,7 +75,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static int Clamp(int value, int min, int max) { return Math.Min(Math.Max(value, min), max); }
         public static float Clamp01(float value) { return Math.Min(Math.Max(value, 0f), 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
@@ -132,7 +131,6 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
     }
 

@@ -103,7 +103,6 @@ namespace UnityEngine
     {
         public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, UnityContractResolver.Settings); }
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, UnityContractResolver.Settings); }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, UnityContractResolver.Settings); }
     }
 
     public static class Resources
