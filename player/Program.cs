@@ -94,17 +94,27 @@ public static class Program
         return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
     }
 
-    /// <summary>What a button's click does: the method on the first (or i-th) active component of that type.</summary>
+    /// <summary>What a button's click does: the public method on the first (or i-th) active component of that type,
+    /// refused when the buttons wired to it (the component's own, if it holds one) are all off.</summary>
     static void Call(string target, List<string> args)
     {
         Match m = Regex.Match(target, @"^(\w+)(?:\[(\d+)\])?\.(\w+)$");
         int index = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
         Component component = Engine.Live().SelectMany(Engine.Components).Where(c => c.GetType().Name == m.Groups[1].Value).ElementAtOrDefault(index);
-        MethodInfo method = component?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+        MethodInfo method = component?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(x => x.Name == m.Groups[3].Value && x.GetParameters().Length == args.Count);
         if (method == null)
         {
-            Engine.Print("no active " + target + " to call");
+            Engine.Print("no public method " + target + " on an active object");
+            return;
+        }
+        string wiring = m.Groups[1].Value + "." + method.Name;
+        List<Button> wired = Engine.Components(component.gameObject).OfType<Button>().Where(b => b.onClick.Contains(wiring)).ToList();
+        if (wired.Count == 0)
+            wired = Engine.Live(true).SelectMany(Engine.Components).OfType<Button>().Where(b => b.onClick.Contains(wiring)).ToList();
+        if (wired.Count > 0 && !wired.Any(b => b.gameObject.activeInHierarchy && b.enabled && b.interactable))
+        {
+            Engine.Print("refused: no button for " + target + " is active, enabled and interactable");
             return;
         }
         object[] values = method.GetParameters().Select((p, i) => Argument(p.ParameterType, args[i])).ToArray();

@@ -190,6 +190,8 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public bool interactable = true;
+        /// <summary>The On Click list as a saved scene holds it: "Type.Method" for each call.</summary>
+        public string[] onClick = new string[0];
     }
 
     public class Toggle : Behaviour

@@ -144,6 +144,24 @@ public class JobTests
     }
 
     [Fact]
+    public void CallsWhoseButtonsAreOffAreRefusedAndChangeNothing()
+    {
+        string data = Play.WithCrystals(99);
+        string store = Play.Run(Menu + "call UIMainMenu.GoToStore\nwait 0.1\ncall Store.Next true\ncall Store.CrystalByu\ncall Store.Select\nshow\n"
+            + "call Store.Next true\ncall Store.Next true\ncall Store.CrystalByu\ncall Store.Select\nshow\ncall Store.CloseStore\nwait 0.1\nshow\ncall UIMainMenu.Play\nshow", data);
+        Assert.Contains("refused: no button for Store.CrystalByu is active, enabled and interactable", store);
+        Assert.Contains("Store/SocialBuy: button", Play.Shown(store, 0));
+        Assert.Contains("Store/RealBuy: button", Play.Shown(store, 1));
+        Assert.Contains("Crystals: text \"99\"", Play.Shown(store, 2));
+        Assert.Contains("object bebe_game(Clone)", Play.Shown(store, 3));
+
+        string tree = Play.Run(Menu + "call UIMainMenu.OpenTree\nwait 0.1\ncall TreeManager.Pour\nwait 4\ncall TreeManager.Pour\ncall TreeManager.OnRewardedVideoShaw\nshow", data);
+        Assert.Contains("no public method TreeManager.OnRewardedVideoShaw", tree);
+        Assert.Contains("Tree/Waterings: text \"1/2\"", Play.Shown(tree, 0));
+        Assert.Contains("Tree/Timer: text \"0:59:5", Play.Shown(tree, 0));
+    }
+
+    [Fact]
     public void Job14_TreePoursLevelsUpAndUnlocksTheWait()
     {
         const string tree = Menu + "call UIMainMenu.OpenTree\nwait 0.1\n";
