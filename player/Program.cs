@@ -64,11 +64,14 @@ public static class Program
                 break;
             case "touch":
                 GameObject player = Tagged("Player").FirstOrDefault();
-                GameObject nearest = player == null ? null : Tagged(words[1]).OrderBy(go => (go.transform.position - player.transform.position).magnitude).FirstOrDefault();
+                GameObject nearest = player == null ? null : Tagged(words[1]).Where(go => !Engine.Entered.Contains(go)).OrderBy(go => (go.transform.position - player.transform.position).magnitude).FirstOrDefault();
                 if (nearest == null)
                     Engine.Print("nothing to touch");
                 else
+                {
+                    Engine.Entered.Add(nearest);
                     Engine.SendMessage(player, "OnTriggerEnter", nearest.GetComponent<Collider>());
+                }
                 Frames(1);
                 break;
             case "land":

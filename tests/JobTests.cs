@@ -23,6 +23,7 @@ public class JobTests
         string data = Play.NewData();
         string first = Play.Run(Menu + "show\ncall UIMainMenu.PlayRandom\nshow", data);
         Assert.Contains("MainMenu/Name: text \"Мистер\\nВхо\"", Play.Shown(first, 0));
+        Assert.Contains("MainMenu/Avatar: image default_avatar 100x100", Play.Shown(first, 0));
         Assert.Contains("RandomCharacter: image random_no", Play.Shown(first, 0));
         Assert.Contains("RandomCharacter: image random_yes", Play.Shown(first, 1));
         Assert.Equal(100, File.ReadAllBytes(Path.Combine(data, "avatar.png"))[19]);
@@ -115,7 +116,7 @@ public class JobTests
     [Fact]
     public void Job9_GameOverGivesTheRewardedAdOverThirtyCoinsAndReturnsToMenu()
     {
-        string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\n", 31));
+        string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\nwait 1\n", 31));
         string output = Play.Run(Round + coins + "touch FailTrigger\ncall UIGameOver.ToMenu\nshow");
         Assert.Contains("ad: rewardedVideo shown, Finished", output);
         Assert.Contains("MainMenu/Name", Play.Shown(output, 0));

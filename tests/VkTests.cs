@@ -31,7 +31,7 @@ public class VkTests
     [Fact]
     public void Job9_GameOverPostsTheScoreAndRefreshesTheLeaders()
     {
-        string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\n", 141));
+        string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\nwait 1\n", 141));
         string output = Play.Run(SignIn + "call UIVKManager.Close\ncall UIMainMenu.Play\nland\nwait 0.4\n" + coins + "touch FailTrigger\nwait 0.2\nshow\ncall UIGameOver.ToMenu\nwait 0.1\nshow");
         Assert.Contains("vk: secure.addAppEvent user_id=1001 activity_id=2 value=141 -> ok", output);
         Assert.Contains("GameOver/Debug: text \"{\"response\":1}\"", Play.Shown(output, 0));
