@@ -112,9 +112,10 @@ public static class Program
             return;
         }
         string wiring = m.Groups[1].Value + "." + method.Name;
-        List<Button> wired = Engine.Components(component.gameObject).OfType<Button>().Where(b => b.onClick.Contains(wiring)).ToList();
+        List<Button> WiredIn(IEnumerable<GameObject> objects) => objects.SelectMany(Engine.Components).OfType<Button>().Where(b => b.onClick.Contains(wiring)).ToList();
+        List<Button> wired = WiredIn(new[] { component.gameObject });
         if (wired.Count == 0)
-            wired = Engine.Live(true).SelectMany(Engine.Components).OfType<Button>().Where(b => b.onClick.Contains(wiring)).ToList();
+            wired = WiredIn(Engine.Live(true));
         if (wired.Count > 0 && !wired.Any(b => b.gameObject.activeInHierarchy && b.enabled && b.interactable))
         {
             Engine.Print("refused: no button for " + target + " is active, enabled and interactable");
