@@ -62,7 +62,10 @@ public class AdsHandler : MonoBehaviour
         #else
         string adUnitId = "unexpected_platform";
         #endif
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
+        interstitial.OnAdLoaded += (sender, args) => interstitial.Show();
         interstitial.LoadAd(CreateAdRequest());
     }
 }

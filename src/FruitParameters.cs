@@ -6,7 +6,6 @@ public class FruitParameters : ScriptableObject
     [SerializeField] private Fruit[] rareFruits;
     [SerializeField] private Fruit[] legendaryFruits;
 
-    [SerializeField]
     public Fruit GetFruit(float commonChance, float rareChance, float legendaryChance)
     {
         // The chances are relative weights and don't need to add up to 1. For example, 6, 3 and 1

@@ -217,8 +217,8 @@ public class TreeManager : MonoBehaviour
         PourButton.interactable = false;
 
         // Each pass waits one second before the next, so the display updates once a second until
-        // the time runs out.
-        while (RemainedTime.TotalMilliseconds > 0)
+        // the time runs out. At the last level there is no wait: the timer and unlockers hide at once.
+        while (RemainedTime.TotalMilliseconds > 0 && TParams.Levels[TParams.Levels.Length - 1].Level != GameController.Instance.Passport.TreeLevel)
         {
             UpdateTimer();
             yield return new WaitForSeconds(1);

@@ -26,6 +26,12 @@ public class UILeaderboard : MonoBehaviour
         MyVKLeaderboard.OnLeadersFriendsLoaded += MyVKLeaderboard_OnLeadersFriendsLoaded;
     }
 
+    void OnDestroy()
+    {
+        MyVKLeaderboard.OnLeadersAllLoaded -= MyVKLeaderboard_OnLeadersAllLoaded;
+        MyVKLeaderboard.OnLeadersFriendsLoaded -= MyVKLeaderboard_OnLeadersFriendsLoaded;
+    }
+
     private void MyVKLeaderboard_OnLeadersFriendsLoaded(List<VKUser> leaders)
     {
         TextFriends.text = string.Empty;

@@ -156,6 +156,8 @@ public class UIMainMenu : MonoBehaviour
 
     void OnUserGet(VKRequest request)
     {
+        if (request.error != null)
+            return;
         Dictionary<string, object> result = com.playGenesis.VkUnityPlugin.MiniJSON.Json.Deserialize(request.response) as Dictionary<string, object>;
         List<object> response = result["response"] as List<object>;
         VKUser user = VKUser.Deserialize(response[0]);
@@ -205,6 +207,8 @@ public class UIMainMenu : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null)
+            yield break;
 
         avaTexture = www.texture;
 

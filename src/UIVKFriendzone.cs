@@ -44,14 +44,18 @@ public class UIVKFriendzone : MonoBehaviour
 
 		private void OnLoadFriends (VKRequest req)
 		{
+				if (req.error != null) {
+						objLoading.SetActive (false);
+						return;
+				}
 				var json = com.playGenesis.VkUnityPlugin.MiniJSON.Json.Deserialize (req.response) as Dictionary<string, object>;
 				var response = json ["response"] as Dictionary<string, object>;
 				items = response ["items"] as List<object>;
 				ListUpdate ();
 	
-				// Page count for the wrap-around in Move, e.g. 12 items with PageSize 5 gives 12 /
-				// 5 + 1 = 3 pages.
-				MaxPage = items.Count / PageSize + 1;
+				// Page count for the wrap-around in Move, e.g. 12 items with PageSize 5 gives 11 /
+				// 5 + 1 = 3 pages, 10 items 2 pages, and an empty list still 1 page.
+				MaxPage = (items.Count - 1) / PageSize + 1;
 		}
 
 		private void ListUpdate ()
@@ -60,9 +64,9 @@ public class UIVKFriendzone : MonoBehaviour
 				for (int i = 0; i < panelParent.transform.childCount; i++) {
 						Destroy (panelParent.transform.GetChild (i).gameObject);
 				}
-				// Covers indices Page * PageSize + 1 through (Page + 1) * PageSize, e.g. Page 1
-				// with PageSize 5 reads 6 to 10.
-				for (int i = Page * PageSize + 1; i < (Page + 1) * PageSize + 1; i++) {
+				// Covers indices Page * PageSize through (Page + 1) * PageSize - 1, e.g. Page 1
+				// with PageSize 5 reads 5 to 9.
+				for (int i = Page * PageSize; i < (Page + 1) * PageSize; i++) {
 
 						// Slots past the end of the list get a panel with images and button
 						// disabled, so a short page still shows PageSize slots.
@@ -82,11 +86,6 @@ public class UIVKFriendzone : MonoBehaviour
 						var friend = VKUser.Deserialize (items [i]);
 						friends.Add (new MySocialFriend (friend.id.ToString (), friend.first_name + " " + friend.last_name, friend.photo_100));
 
-						if (i == 0) {
-								friendPanel.GetComponent <MySocialFriendPanel> ().Set (null, friend.first_name + " " + friend.last_name, friend.id.ToString ());
-								continue;
-						}
-			
 						GameObject fr_obj = Instantiate (friendPanel);
 						fr_obj.transform.SetParent (panelParent.transform, false);
 						fr_obj.GetComponent <MySocialFriendPanel> ().Set (null, friend.first_name + " " + friend.last_name, friend.id.ToString ());
@@ -107,6 +106,7 @@ public class UIVKFriendzone : MonoBehaviour
 				var www = new WWW (path);
 				yield return www;
 				fr_panel.SetPhoto (www.texture);
+				www.Dispose ();
 		}
 
 		public void Close ()

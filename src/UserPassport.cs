@@ -24,6 +24,8 @@ public class UserPassport
         _pers_selected = Savable<string>.LoadOrCreate("user_default_personage_id", "bebe");
         _bestScore = Savable<int>.LoadOrCreate("user_default_best_score", 0);
         _isJoinedUs = Savable<bool>.LoadOrCreate("user_default_joined_garnotor", false);
+        _music = Savable<bool>.LoadOrCreate("user_default_music", true);
+        _sound = Savable<bool>.LoadOrCreate("user_default_sound", true);
 
         _treeLevel = Savable<int>.LoadOrCreate("user_default_tree_level", 0);
         _treeWaterings = Savable<int>.LoadOrCreate("user_default_tree_wwaterings", 0);

@@ -1,6 +1,7 @@
 // Plain stand-ins for the ad SDKs: Unity Ads (UnityEngine.Advertisements) and Google Mobile Ads
 // (GoogleMobileAds.Api). No ad is fetched or shown. A shown ad ends with the setting ADS_RESULT
-// (Finished, Skipped or Failed; Finished by default); a loaded ad request is logged.
+// (Finished, Skipped or Failed; Finished by default); a loaded ad request, a shown and a destroyed
+// interstitial are logged.
 using System;
 using UnityEngine;
 
@@ -90,8 +91,18 @@ namespace GoogleMobileAds.Api
     {
         readonly string adUnitId;
 
+        public event EventHandler<EventArgs> OnAdLoaded;
+
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
-        public void LoadAd(AdRequest request) { Engine.Print("ad: interstitial " + adUnitId + " requested (" + request.description + ")"); }
+        /// <summary>Logs the request; the ad is loaded at once.</summary>
+        public void LoadAd(AdRequest request)
+        {
+            Engine.Print("ad: interstitial " + adUnitId + " requested (" + request.description + ")");
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Show() { Engine.Print("ad: interstitial " + adUnitId + " shown"); }
+        public void Destroy() { Engine.Print("ad: interstitial " + adUnitId + " destroyed"); }
     }
 }

@@ -91,7 +91,7 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET; UNITY_WWW_HOSTS ("host=http://127.0.0.1:port;...") sends a named host to this machine.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
@@ -131,6 +131,9 @@ namespace UnityEngine
         }
 
         internal void Wait() { task.Wait(); }
+
+        /// <summary>Drops the downloaded body.</summary>
+        public void Dispose() { body = null; }
 
         public Texture2D texture
         {
@@ -179,7 +182,19 @@ namespace UnityEngine.UI
 {
     public class Text : Behaviour
     {
-        public string text = "";
+        string value = "";
+
+        /// <summary>Setting the text of a destroyed Text throws, as in Unity.</summary>
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                if (IsDead)
+                    throw new NullReferenceException("A destroyed Text (" + name + ") was set");
+                this.value = value;
+            }
+        }
     }
 
     public class Image : Behaviour

@@ -186,6 +186,16 @@ public class JobTests
         string paid = Play.Run(tree + "call TreeManager.Pour\nwait 4\ncall TreeManager.CrystalUnlock\nshow", Play.WithCrystals(30));
         Assert.Contains("Tree/Pour: button interactable", Play.Shown(paid, 0));
         Assert.Contains("Tree/Crystals: text \"21\"", Play.Shown(paid, 0));
+
+        string data = Play.NewData();
+        File.WriteAllText(Path.Combine(data, "playerprefs.json"), """
+            {"user_default_tree_level": "{\"key\":\"user_default_tree_level\",\"value\":2}",
+             "user_default_tree_wwaterings": "{\"key\":\"user_default_tree_wwaterings\",\"value\":3}"}
+            """);
+        string last = Play.Shown(Play.Run(tree + "call TreeManager.Pour\nwait 15\nshow", data), 0);
+        Assert.Contains("Tree/Waterings: text \"MAX LEVEL!\"", last);
+        Assert.DoesNotContain("Timer", last);
+        Assert.DoesNotContain("Unlock", last);
     }
 
     [Fact]
@@ -194,6 +204,7 @@ public class JobTests
         string output = Play.Run(Menu + "call AdsHandler.ShowInterstitial");
         Assert.Contains("ad: banner unexpected_platform at Bottom requested", output);
         Assert.Contains("ad: interstitial unexpected_platform requested", output);
+        Assert.Contains("ad: interstitial unexpected_platform shown", output);
         string tree = Menu + "call UIMainMenu.OpenTree\nwait 0.1\ncall TreeManager.Pour\nwait 3.5\ncall TreeManager.AdsUnlock\nshow";
         Assert.Contains("Tree/Timer", Play.Shown(Play.Run(tree, null, "ADS_RESULT=Skipped"), 0));
     }

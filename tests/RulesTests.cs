@@ -20,6 +20,7 @@ public class RulesTests
         first.TreeWaterings = 1;
         first.LastWatering = new JsonableDateTime(new DateTime(2026, 5, 4, 3, 2, 1));
         first.IsJoinedUs = true;
+        first.Sound = false;
 
         var second = new UserPassport();
         Assert.Equal(42, second.Cry.Value);
@@ -29,6 +30,8 @@ public class RulesTests
         Assert.Equal(1, second.TreeWaterings);
         Assert.Equal(new DateTime(2026, 5, 4, 3, 2, 1), second.LastWatering.ToSystemDateTime());
         Assert.True(second.IsBought("fox"));
+        Assert.True(second.Music);
+        Assert.False(second.Sound);
         Assert.False(second.IsBought("panda"));
     }
 

@@ -26,6 +26,10 @@ public class VkTests
         Assert.Contains("MainMenu/Leaders: text \"\"", Play.Shown(output, 0));
         Assert.Contains("MainMenu/Leaders", Play.Shown(output, 1));
         Assert.DoesNotContain("error:", output);
+
+        string reopened = Play.Run(SignIn + "call UIVKManager.ShowFriendZone\nwait 0.2\ncall UIVKManager.LoginOrLogout\ncall UIVKManager.Close\ncall UIMainMenu.LoginVK\nwait 0.2");
+        Assert.Contains("vk: friends.get user_id= order=name fields=photo_100 count=500 -> error 5", reopened);
+        Assert.DoesNotContain("error:", reopened);
     }
 
     [Fact]
@@ -66,14 +70,14 @@ public class VkTests
         string first = Play.Shown(output, 0);
         Assert.Equal(5, Regex.Matches(first, @"FriendPanel\(Clone\)/Name: text ""\S+ \S+""").Count);
         Assert.Equal(5, Regex.Matches(first, @"FriendPanel\(Clone\)/Photo: image sprite 100x100").Count);
-        Assert.Contains("Name: text \"Елена Соколова\"", first);
+        Assert.Contains("Name: text \"Анна Попова\"", first);
         string second = Play.Shown(output, 1);
         Assert.Contains("Name: text \"Сергей Васильев\"", second);
-        Assert.Equal(3, Regex.Matches(second, @"Photo: image hidden").Count);
+        Assert.Equal(2, Regex.Matches(second, @"Photo: image hidden").Count);
         Assert.Equal(first, Play.Shown(output, 2));
         Assert.Equal(second, Play.Shown(output, 3));
         Assert.Single(Regex.Matches(output, "apps.sendRequest"));
-        Assert.Contains("vk: apps.sendRequest user_id=1005 type=invite -> ok", output);
+        Assert.Contains("vk: apps.sendRequest user_id=1009 type=invite -> ok", output);
         Assert.DoesNotContain("FriendZone", Play.Shown(output, 4));
     }
 
@@ -92,6 +96,11 @@ public class VkTests
         Assert.Contains("MainMenu", Play.Shown(output, 2));
 
         Assert.DoesNotContain("Leaderboard/", Play.Run("wait 3.1\ncall UIMainMenu.OpenLeaderboard\nwait 0.2\nshow"));
+
+        string reloaded = Play.Run(SignIn + "call UIVKManager.Close\ncall UIMainMenu.OpenLeaderboard\nwait 0.2\ncall UILeaderboard.Close\ncall UIMainMenu.GoToStore\nwait 0.1\n"
+            + "call Store.CloseStore\nwait 0.1\ncall UIMainMenu.OpenLeaderboard\nwait 0.2\nshow");
+        Assert.Contains("Leaderboard/All/Text: text \"1. Татьяна Морозова - 140\\n", Play.Shown(reloaded, 0));
+        Assert.DoesNotContain("error:", reloaded);
     }
 
     [Fact]
