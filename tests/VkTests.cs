@@ -2,13 +2,13 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The VK jobs, through the player's scenes and the VK API replacement that it starts.</summary>
+/// <summary>The VK features, through the player's scenes and the VK API replacement that it starts.</summary>
 public class VkTests
 {
     const string SignIn = "wait 3.1\ncall UIMainMenu.LoginVK\ncall UIVKManager.LoginOrLogout\nwait 0.1\n";
 
     [Fact]
-    public void Job2_SigningInShowsTheUsersNamePhotoAndTopThree()
+    public void SigningInShowsTheUsersNamePhotoAndTopThree()
     {
         string output = Play.Run(SignIn + "call UIVKManager.Close\nwait 1.2\nshow");
         string menu = Play.Shown(output, 0);
@@ -33,7 +33,7 @@ public class VkTests
     }
 
     [Fact]
-    public void Job9_GameOverPostsTheScoreAndRefreshesTheLeaders()
+    public void GameOverPostsTheScoreAndRefreshesTheLeaders()
     {
         string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\nwait 1\n", 141));
         string output = Play.Run(SignIn + "call UIVKManager.Close\ncall UIMainMenu.Play\nland\nwait 0.4\n" + coins + "touch FailTrigger\nwait 0.2\nshow\ncall UIGameOver.ToMenu\nwait 0.1\nshow");
@@ -43,7 +43,7 @@ public class VkTests
     }
 
     [Fact]
-    public void Job10_VkScreenSignsInAndOutAndJoinsTheGroups()
+    public void VkScreenSignsInAndOutAndJoinsTheGroups()
     {
         string output = Play.Run("wait 3.1\ncall UIMainMenu.LoginVK\nshow\ncall UIVKManager.LoginOrLogout\nwait 0.1\nshow\ncall UIVKManager.JoinUS\ncall UIVKManager.JoinVKGames\nwait 0.1\nshow\n"
             + "call UIVKManager.LoginOrLogout\nshow\ncall UIVKManager.Close\ncall UIMainMenu.GoToStore\nwait 0.1\ncall Store.Next true\nshow");
@@ -63,7 +63,7 @@ public class VkTests
     }
 
     [Fact]
-    public void Job11_FriendZonePagesWrapAndConfirmSendsTheInvite()
+    public void FriendZonePagesWrapAndConfirmSendsTheInvite()
     {
         string output = Play.Run(SignIn + "call UIVKManager.ShowFriendZone\nwait 0.2\nshow\ncall MySocialFriendPanel.Confirm\ncall UIVKFriendzone.Move true\nwait 0.1\nshow\n"
             + "call UIVKFriendzone.Move true\nwait 0.1\nshow\ncall UIVKFriendzone.Move false\nwait 0.1\nshow\ncall MySocialFriendPanel[1].Ask\ncall MySocialFriendPanel.Confirm\nwait 0.1\ncall UIVKFriendzone.Close\nshow");
@@ -82,7 +82,7 @@ public class VkTests
     }
 
     [Fact]
-    public void Job12_LeaderboardShowsTopTenTheUserInRedAndSwitches()
+    public void LeaderboardShowsTopTenTheUserInRedAndSwitches()
     {
         string output = Play.Run(SignIn + "call UIVKManager.Close\ncall UIMainMenu.OpenLeaderboard\nwait 0.2\nshow\ncall UILeaderboard.Switch ToggleFriends\nshow\ncall UILeaderboard.Close\nshow");
         string all = Play.Shown(output, 0);
@@ -104,7 +104,7 @@ public class VkTests
     }
 
     [Fact]
-    public void Job13_SocialByuSignsInJoinsAndOwnsTheFox()
+    public void SocialByuSignsInJoinsAndOwnsTheFox()
     {
         string output = Play.Run("wait 3.1\ncall UIMainMenu.GoToStore\nwait 0.1\ncall Store.Next true\nshow\ncall Store.SocialByu\nwait 0.2\nshow");
         Assert.Contains("Store/SocialBuy: button", Play.Shown(output, 0));

@@ -3,14 +3,14 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>One short test a job, through the player's scenes (numbers from the design's list).</summary>
-public class JobTests
+/// <summary>One short test for each thing the game does, through the player's scenes.</summary>
+public class GameTests
 {
     const string Menu = "wait 3.1\n";
     const string Round = Menu + "call UIMainMenu.Play\nland\nwait 0.4\n";
 
     [Fact]
-    public void Job1_SplashLoadsTheGameAfterThreeSeconds()
+    public void SplashLoadsTheGameAfterThreeSeconds()
     {
         string output = Play.Run("wait 2.9\nshow\nwait 0.2\nshow");
         Assert.StartsWith("scene: start", Play.Shown(output, 0));
@@ -18,7 +18,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_MainMenuNameAvatarAndRandomToggleAreKept()
+    public void MainMenuNameAvatarAndRandomToggleAreKept()
     {
         string data = Play.NewData();
         string first = Play.Run(Menu + "show\ncall UIMainMenu.PlayRandom\nshow", data);
@@ -40,7 +40,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_RoundSpawnsCharacterPlanetAndBlocksThatTurnAfterTwoSeconds()
+    public void RoundSpawnsCharacterPlanetAndBlocksThatTurnAfterTwoSeconds()
     {
         string output = Play.Run(Round + "show\nwait 3\nshow");
         string start = Play.Shown(output, 0), later = Play.Shown(output, 1);
@@ -56,7 +56,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_RandomCharacterPicksAmongOwnedOnes()
+    public void RandomCharacterPicksAmongOwnedOnes()
     {
         string data = Play.NewData();
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"user_default_personage_fox\": 1, \"user_default_random_char\": 1}");
@@ -68,7 +68,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_SwipesMoveJumpTwiceAndWaitForTheStart()
+    public void SwipesMoveJumpTwiceAndWaitForTheStart()
     {
         string output = Play.Run(Menu + "call UIMainMenu.Play\nland\nswipe right\nwait 0.4\nswipe right\nwait 1\nshow\nswipe up\nswipe up\nswipe up\nshow");
         Assert.Single(Regex.Matches(output, "sound: FlySide"));
@@ -78,7 +78,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_CoinPickPlaysAndScores()
+    public void CoinPickPlaysAndScores()
     {
         string output = Play.Run(Round + "touch CoinTrigger\nshow");
         Assert.Contains("sound: PickUp", output);
@@ -87,7 +87,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_HitAndFallEndTheRoundAndBestIsKeptOnlyWhenHigher()
+    public void HitAndFallEndTheRoundAndBestIsKeptOnlyWhenHigher()
     {
         string output = Play.Run(Round + "touch CoinTrigger\ntouch CoinTrigger\ntouch FailTrigger\nshow\n"
             + "call UIGameOver.ToMenu\ncall UIMainMenu.Play\nland\nwait 0.4\ntouch CoinTrigger\nleave\nwait 2.9\nshow\nwait 0.2\nshow");
@@ -102,7 +102,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_PauseStopsTimeAndKeepsTheLane()
+    public void PauseStopsTimeAndKeepsTheLane()
     {
         string output = Play.Run(Round + "swipe right\ncall UIPlayMenu.Pause\nshow\nswipe left\nwait 2\nshow\ncall UIPlayMenu.Pause\nwait 1\nshow");
         string paused = Play.Shown(output, 0);
@@ -114,7 +114,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_GameOverGivesTheRewardedAdOverThirtyCoinsAndReturnsToMenu()
+    public void GameOverGivesTheRewardedAdOverThirtyCoinsAndReturnsToMenu()
     {
         string coins = string.Concat(Enumerable.Repeat("touch CoinTrigger\nwait 1\n", 31));
         string output = Play.Run(Round + coins + "touch FailTrigger\ncall UIGameOver.ToMenu\nshow");
@@ -124,7 +124,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_StoreWrapsSelectsAndBuysWithCrystals()
+    public void StoreWrapsSelectsAndBuysWithCrystals()
     {
         const string store = Menu + "call UIMainMenu.GoToStore\nwait 0.1\nshow\ncall Store.Next false\nshow\ncall Store.Next false\ncall Store.CrystalByu\nshow\n";
         string output = Play.Run(store + "call Store.CloseStore\nwait 0.1\nshow");
@@ -163,7 +163,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_TreePoursLevelsUpAndUnlocksTheWait()
+    public void TreePoursLevelsUpAndUnlocksTheWait()
     {
         const string tree = Menu + "call UIMainMenu.OpenTree\nwait 0.1\n";
         string output = Play.Run(tree + "show\ncall TreeManager.Pour\nshow\nwait 3.5\nshow\ncall TreeManager.CrystalUnlock\nshow\n"
@@ -199,7 +199,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_AdsBannerAtStartInterstitialAndOnlyFinishedRewards()
+    public void AdsBannerAtStartInterstitialAndOnlyFinishedRewards()
     {
         string output = Play.Run(Menu + "call AdsHandler.ShowInterstitial");
         Assert.Contains("ad: banner unexpected_platform at Bottom requested", output);
@@ -210,7 +210,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_ProgressIsKeptAcrossStarts()
+    public void ProgressIsKeptAcrossStarts()
     {
         string data = Play.NewData();
         Play.Run(Round + "touch CoinTrigger\ntouch CoinTrigger\ntouch CoinTrigger\ntouch FailTrigger\ncall UIGameOver.ToMenu\ncall UIMainMenu.OpenTree\nwait 0.1\ncall TreeManager.Pour\nwait 4\n"
@@ -226,7 +226,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_RoadPoolLaysPoolsAndStops()
+    public void RoadPoolLaysPoolsAndStops()
     {
         string output = Play.Run(Menu + "call RoadPool.StartRound\nwait 1\nshow\ncall RoadPool.PickUpCoin road_coin(Clone)\nshow\ncall RoadPool.StopRound\nwait 70\nshow");
         string road = Play.Shown(output, 0);
@@ -240,7 +240,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18_DropShowsAndHides()
+    public void DropShowsAndHides()
     {
         string output = Play.Run(Menu + "call UIMainMenu.OpenTree\nwait 0.1\nshow\ncall Drop.Set crystal_rare \"x5\"\nshow\ncall Drop.Take\nshow");
         Assert.Contains("Tree/Drop: image hidden", Play.Shown(output, 0));
@@ -252,7 +252,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_TheKeptObjectSurvivesSceneLoadsAndACopyDies()
+    public void TheKeptObjectSurvivesSceneLoadsAndACopyDies()
     {
         string output = Play.Run(Menu + "call UIMainMenu.GoToStore\nwait 0.1\ncall Store.CloseStore\nwait 0.1\ncall UIMainMenu.Play\nshow");
         Assert.Single(Regex.Matches(output, "SHOW ADS"));
