@@ -39,6 +39,6 @@ public class CharacterManager : MonoBehaviour {
         if (num == charList.Count) num = charList.Count - 1;
 
 
-        return charList.ToArray()[num];
+        return charList[num];
     }
 }

@@ -23,7 +23,7 @@ public class CoinPool: MonoBehaviour
         // An empty pool creates a coin, so GetCoin never runs dry.
         if (coins.Count == 0)
         {
-            coins.Add(Instantiate(CoinPrefab, disablePosition, Quaternion.identity) as GameObject);
+            coins.Add(Instantiate(CoinPrefab, disablePosition, Quaternion.identity));
             coins[0].transform.parent = transform;
         }
         GameObject coin = coins[coins.Count - 1];

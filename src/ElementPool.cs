@@ -66,7 +66,7 @@ public class ElementPool : MonoBehaviour
 
     public void AddElement(ElementType type)
     {
-        GameObject obj = Instantiate(Templates[type], spownPosition, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(Templates[type], spownPosition, Quaternion.identity);
         obj.name = type.ToString();
         obj.transform.parent = transform;
         pool.Add(obj.GetComponent<ElementBase>());

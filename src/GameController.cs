@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour
                         p_go.GetComponent<Control>().Init();
                         CameraFollow.Instance.Follow(p_go.transform);
 
-                        GameObject p_pl = Instantiate(p.PlanetPrefab);
+                        Instantiate(p.PlanetPrefab);
 
                         PlanetRules.Init(Passport.PersonageSelected.Value);
 

@@ -78,7 +78,7 @@ public class Store : MonoBehaviour
             {
                 case TypeOfPersonageReceipt.Crystal:
                     CurrentButton = CrystalButton;
-                    CrystalsCount.text = CurrentCharacter.Count.ToString(); ;
+                    CrystalsCount.text = CurrentCharacter.Count.ToString();
                     break;
                 case TypeOfPersonageReceipt.InappPurchase:
                     CurrentButton = RealButton;
