@@ -62,9 +62,9 @@ public class Control : MonoBehaviour
         }
     }
 
-    private void OnActivateControl(bool t)
+    private void OnActivateControl(bool active)
     {
-        if (!t)
+        if (!active)
         {
             isActive = false;
             StopPlayer();

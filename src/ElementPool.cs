@@ -46,12 +46,12 @@ public class ElementPool : MonoBehaviour
     public ElementBase GetElement(ElementType type)
     {
         // When no element of this type is free, one is made so the lookup below always finds one.
-        if (Contains(type) == 0)
+        if (CountFree(type) == 0)
             AddElement(type);
 
-        ElementBase del = GetElementOfType(type);
-        pool.Remove(del);
-        return del;
+        ElementBase element = GetElementOfType(type);
+        pool.Remove(element);
+        return element;
     }
 
     private ElementBase GetElementOfType(ElementType type)
@@ -76,7 +76,7 @@ public class ElementPool : MonoBehaviour
     /// <summary>
     /// Counts free elements of a type; 0 means a new one must be made.
     /// </summary>
-    public int Contains(ElementType type)
+    public int CountFree(ElementType type)
     {
         int count = 0;
         for (int i = 0; i < pool.Count; i++)

@@ -59,7 +59,7 @@ public class MyVKLeaderboard : MonoBehaviour
         VKRequest req2 = new VKRequest()
         {
             url = "apps.getLeaderboard?type=score&global=0&client_secret=YOUR_CLIENT_SECRET",
-            CallBackFunction = LoadLeadersFr,
+            CallBackFunction = LoadLeadersFriends,
         };
 
         Debug.Log(VkApi.VkApiInstance);
@@ -118,7 +118,7 @@ public class MyVKLeaderboard : MonoBehaviour
         VkApi.VkApiInstance.Call(req_photos);
     }
 
-    private static void LoadLeadersFr(VKRequest req)
+    private static void LoadLeadersFriends(VKRequest req)
     {
         if (req.error != null)
             return;

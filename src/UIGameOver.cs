@@ -42,10 +42,10 @@ public class UIGameOver : MonoBehaviour
 	{
 		WWW www = new WWW("https://oauth.vk.com/access_token?client_id=" + AppId + "&client_secret=" + AppSecret + "&v=5.60&grant_type=client_credentials");
 		yield return www;
-		Dictionary<string,object> aaa = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if (aaa == null || !aaa.ContainsKey("access_token"))
+		Dictionary<string,object> reply = Json.Deserialize(www.text) as Dictionary<string, object>;
+		if (reply == null || !reply.ContainsKey("access_token"))
 			yield break;
-		string token = aaa["access_token"].ToString();
+		string token = reply["access_token"].ToString();
 		if (VkApi.VkApiInstance.IsUserLoggedIn)
 		{
 			VKRequest req = new VKRequest();

@@ -100,16 +100,16 @@ public class UIMainMenu : MonoBehaviour
         }
 
 		VkApi.VkApiInstance.LoggedIn += VkApiInstance_LoggedIn;
-		MyVKLeaderboard.OnLeadersAllLoaded += OnLeaersLoaded;
+		MyVKLeaderboard.OnLeadersAllLoaded += OnLeadersLoaded;
     }
 
 	void OnDestroy()
 	{
 		VkApi.VkApiInstance.LoggedIn -= VkApiInstance_LoggedIn;
-		MyVKLeaderboard.OnLeadersAllLoaded -= OnLeaersLoaded;
+		MyVKLeaderboard.OnLeadersAllLoaded -= OnLeadersLoaded;
 	}
 
-    void OnLeaersLoaded(List<VKUser> leaders)
+    void OnLeadersLoaded(List<VKUser> leaders)
     {
 
         txtLeaders.text = string.Empty;

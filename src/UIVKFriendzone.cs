@@ -33,11 +33,11 @@ public class UIVKFriendzone : MonoBehaviour
 		private void OnEnable ()
 		{
 				// The list is requested again each time the panel is enabled.
-				VKRequest requrest = new VKRequest {
+				VKRequest request = new VKRequest {
 						url = "friends.get?user_id=" + VkApi.CurrentToken.user_id + "&order=name&fields=photo_100&count=500",
 						CallBackFunction = OnLoadFriends
 				};
-				VkApi.VkApiInstance.Call (requrest);
+				VkApi.VkApiInstance.Call (request);
 				objLoading.SetActive (true);
 
 		}
